@@ -1,0 +1,9 @@
+namespace Brimeto.Brasatec
+{
+    /// <summary>
+    /// Listens for drivers becoming ready.
+    /// </summary>
+    public interface IDriverReadyListener
+    {
+    }
+}
