@@ -190,7 +190,7 @@ namespace Brimeto.Brasatec.DriverManagement
     {
       string camelCaseName = AppDomain.CurrentDomain.FriendlyName;
 
-      var configLoc = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase), camelCaseName + ".config");
+      var configLoc = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), camelCaseName + ".config");
       // May need to strip the leading "file:" From the UNC URL.
       if (configLoc.StartsWith("file:"))
       {
