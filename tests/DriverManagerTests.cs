@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using Brimeto.Brasatec.Drivers.SSeries;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -143,6 +145,53 @@ namespace Brimeto.Brasatec.DriverManagement.Windows.Tests
                 DriverManagerBase.DriverLogFilePath = string.Empty;
                 Directory.Delete(folder, true);
             }
+        }
+        static DriverManager TlsManager(string applicationId)
+        {
+            return new DriverManager(new TLSCredentials(null, applicationId, "com.example.host", new string[0]));
+        }
+
+        [Fact]
+        public void TlsLoginClearsAndReRegistersTheCachedDrivers()
+        {
+            var manager = TlsManager(Penmap);
+            manager.RegisterDriverAssembly(DriverAssembly);
+            var cleared = false;
+            var drivers = new BlockingCollection<IDriver>();
+            manager.ClearDrivers += (sender, e) => cleared = drivers.Count == 0;
+            manager.NewDriver += (sender, e) => drivers.Add(e.Driver);
+
+            manager.SetBrimetoUser("surveyor");
+
+            Assert.True(cleared);
+            Assert.True(drivers.TryTake(out var driver, 5000));
+            Assert.IsAssignableFrom<IApplicationLicenseV2>(((BrimetoSSeriesDriver)driver).License);
+
+            manager.SetBrimetoUser(string.Empty);
+
+            Assert.True(drivers.TryTake(out driver, 5000));
+            Assert.False(((BrimetoSSeriesDriver)driver).License is IApplicationLicenseV2);
+        }
+
+        [Fact]
+        public void TlsLoginRaisesLicenseExceptionForADriverThatNeedsALicense()
+        {
+            var manager = TlsManager(Elteza);
+            Assert.Throws<LicenseException>(() => manager.RegisterDriverAssembly(DriverAssembly));
+            using (var refused = new ManualResetEventSlim())
+            {
+                manager.LicenseException += (sender, e) => refused.Set();
+
+                manager.SetBrimetoUser("surveyor");
+
+                Assert.True(refused.Wait(5000));
+            }
+        }
+
+        [Fact]
+        public void LicenseFileManagerRefusesTlsLogin()
+        {
+            Assert.Throws<NotSupportedException>(() => Manager(Penmap).SetBrimetoUser("surveyor"));
         }
     }
 }

@@ -28,6 +28,7 @@ namespace Brimeto.Brasatec.DriverManagement
     {
       this.AppLicenseCreator = CreateApplicationLicense;
       this.ConfigFilePathCreator = CreateConfigFilePath;
+      this.LicensingMode = isvDetails is TLSCredentials ? LicensingMode.V2 : LicensingMode.V1;
       this.AddDefaultEventHandlers();
     }
 
