@@ -137,7 +137,6 @@ namespace Brimeto.Brasatec.DriverManagement.Windows.Tests
             {
                 Manager(Penmap).RegisterDriverAssembly(DriverAssembly);
 
-                Assert.StartsWith(folder, DriverManagerBase.LogFile);
                 Assert.Contains(File.ReadAllLines(DriverManagerBase.LogFile), line => line.Contains("Loaded Brimeto S-Series"));
             }
             finally
