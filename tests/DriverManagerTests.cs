@@ -119,9 +119,11 @@ namespace Brimeto.Brasatec.DriverManagement.Windows.Tests
             var manager = Manager(Penmap);
             using (var called = new ManualResetEventSlim())
             {
-                var serial = manager.EndGetHostSerial(manager.BeginGetHostSerial(result => called.Set()));
+                var asyncResult = manager.BeginGetHostSerial(result => called.Set());
+                var serial = manager.EndGetHostSerial(asyncResult);
 
                 Assert.Equal(Environment.MachineName, serial);
+                Assert.False(asyncResult.CompletedSynchronously);
                 Assert.Equal(serial, manager.GetHostSerial());
                 Assert.True(called.Wait(5000));
             }

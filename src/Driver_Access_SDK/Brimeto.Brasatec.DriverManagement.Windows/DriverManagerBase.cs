@@ -770,7 +770,7 @@ namespace Brimeto.Brasatec.DriverManagement
                 _serialNumber = value;
 
                 // Mark that the user's method has completed 
-                if (Interlocked.Exchange(ref _completedState, StateCompletedSynchronously) != StatePending)
+                if (Interlocked.Exchange(ref _completedState, StateCompletedAsynchronously) != StatePending)
                     throw new InvalidOperationException("You can set a result only once");
 
                 // If the event exists, set it 
