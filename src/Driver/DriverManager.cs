@@ -189,9 +189,9 @@ namespace Brimeto.Brasatec.DriverManagement
 
     internal static string CreateConfigFilePath()
     {
-      string camelCaseName = AppDomain.CurrentDomain.FriendlyName;
+      string applicationName = AppDomain.CurrentDomain.FriendlyName;
 
-      var configLoc = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), camelCaseName + ".config");
+      var configLoc = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), applicationName + ".config");
       // May need to strip the leading "file:" From the UNC URL.
       if (configLoc.StartsWith("file:"))
       {

@@ -456,14 +456,14 @@ namespace Brimeto.Brasatec.DriverManagement
             if (_scannedConfigFile) return;
             _scannedConfigFile = true;
 
-            string paths = ConfigFilePathCreator();
-            if (!File.Exists(paths))
+            string configFilePath = ConfigFilePathCreator();
+            if (!File.Exists(configFilePath))
             {
                 // no default config file found
                 return;
             }
 
-            using (TextReader tr = new StreamReader(paths))
+            using (TextReader tr = new StreamReader(configFilePath))
             {
                 XElement xelem = XElement.Load(tr);
                 if (xelem.Name == "configuration")
@@ -822,19 +822,19 @@ namespace Brimeto.Brasatec.DriverManagement
             private static string RunMethod(AsyncSerialNumberResult ar, Func<string> method)
             {
                 Exception exceptionThrown = null;
-                string serialMethod = null;
+                string serialNumber = null;
 
                 // This is the user's method; it can return a value and/or 
                 // throw exceptions 
-                try { serialMethod = method(); }
+                try { serialNumber = method(); }
                 catch (Exception e) { exceptionThrown = e; }
 
                 // Method is done, tell the result object 
                 if (exceptionThrown != null)
                     ar.SetAsCompleted(null, exceptionThrown);
                 else
-                    ar.SetAsCompleted(serialMethod, null);
-                return serialMethod;
+                    ar.SetAsCompleted(serialNumber, null);
+                return serialNumber;
             }
 
             internal static string EndResultMethod(IAsyncResult asyncResult)

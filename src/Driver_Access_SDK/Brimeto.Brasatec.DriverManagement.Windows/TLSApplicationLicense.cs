@@ -82,8 +82,8 @@ namespace Brimeto.Brasatec.DriverManagement
 
         private static string GetCorrectionUserSettingsFileName(string brimetoId)
         {
-            var ret_Codes = "AB3" + brimetoId + "kkl";
-            return Convert.ToBase64String(SHA256.Create().ComputeHash(Encoding.ASCII.GetBytes(ret_Codes))).TrimEnd('=').Replace('/', '_');
+            var saltedBrimetoId = "AB3" + brimetoId + "kkl";
+            return Convert.ToBase64String(SHA256.Create().ComputeHash(Encoding.ASCII.GetBytes(saltedBrimetoId))).TrimEnd('=').Replace('/', '_');
         }
 
         private static string GetCorrectionUserSettingsFilePath(string brimetoId, string storageLocation)
