@@ -437,7 +437,7 @@ namespace Brimeto.Brasatec.DriverManagement
         public IAsyncResult BeginGetHostSerial(AsyncCallback asyncCallback)
         {
             return AsyncSerialNumberResult.StartResultMethod(
-                new Func<string>(GetHostSerial), asyncCallback);
+                GetHostSerial, asyncCallback);
         }
         /// <summary>
         /// Waits for GetHostSerial() started by BeginGetHostSerial()
@@ -841,7 +841,7 @@ namespace Brimeto.Brasatec.DriverManagement
             {
                 // Check for the correct type
                 AsyncSerialNumberResult ar = asyncResult as AsyncSerialNumberResult;
-                if (!(asyncResult is AsyncSerialNumberResult))
+                if (ar == null)
                     throw new ArgumentException("Unknown IAsyncResult", "asyncResult");
 
                 // Wait for operation to complete, then return result
