@@ -174,7 +174,7 @@ namespace Brimeto.Brasatec.DriverManagement
       }
       catch (Exception ex)
       {
-        LogError(ex.Message);
+        LogError("{0}", ex.Message);
       }
     }
 

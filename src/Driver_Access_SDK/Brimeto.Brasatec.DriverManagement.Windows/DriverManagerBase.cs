@@ -500,7 +500,7 @@ namespace Brimeto.Brasatec.DriverManagement
 
         protected void LogLicenseException(object sender, Exception exception)
         {
-            DriverManager.LogError("LicenseException:" + exception.Message +
+            DriverManager.LogError("LicenseException:{0}", exception.Message +
                 Environment.NewLine + exception.StackTrace);
         }
 
@@ -768,6 +768,7 @@ namespace Brimeto.Brasatec.DriverManagement
             private void SetAsCompleted(string value, Exception ex)
             {
                 _serialNumber = value;
+                _exception = ex;
 
                 // Mark that the user's method has completed 
                 if (Interlocked.Exchange(ref _completedState, StateCompletedAsynchronously) != StatePending)
@@ -800,7 +801,8 @@ namespace Brimeto.Brasatec.DriverManagement
                     _asyncWaitHandle = null;  // Allow early GC 
                 }
 
-                // Operation is done: return the result
+                // Operation is done: rethrow the exception or return the result
+                if (_exception != null) throw _exception;
                 return _serialNumber;
             }
 
@@ -859,6 +861,7 @@ namespace Brimeto.Brasatec.DriverManagement
             private ManualResetEvent _asyncWaitHandle;
             private int _completedState;
             private string _serialNumber;
+            private Exception _exception;
 
 
             #endregion Fields

@@ -83,7 +83,7 @@ namespace Brimeto.Brasatec.DriverManagement
         private static string GetCorrectionUserSettingsFileName(string brimetoId)
         {
             var saltedBrimetoId = "AB3" + brimetoId + "kkl";
-            return Convert.ToBase64String(SHA256.Create().ComputeHash(Encoding.ASCII.GetBytes(saltedBrimetoId))).TrimEnd('=').Replace('/', '_');
+            return Convert.ToBase64String(SHA256.HashData(Encoding.ASCII.GetBytes(saltedBrimetoId))).TrimEnd('=').Replace('/', '_');
         }
 
         private static string GetCorrectionUserSettingsFilePath(string brimetoId, string storageLocation)
